@@ -227,6 +227,7 @@ public static class Scenes {
         Make("AimPlane", Vector3.zero).AddComponent<AimPlaneMgr>().CC = pc;
         FloorWeapon("Rifle", 2, new Vector3(4, 0.15f, 0), bullet, sound);
         FloorWeapon("Sniper", 3, new Vector3(-4, 0.15f, 0), bullet, sound);
+        FloorWeapon("Rifle2", 2, new Vector3(4, 0.15f, 5), bullet, sound);
         GameObject obstacle = Make("Obstacle", new Vector3(-6, 1, 5));
         obstacle.tag = "Obstacle3";
         Box(obstacle, new Vector3(2, 2, 2), false);

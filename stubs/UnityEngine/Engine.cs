@@ -46,6 +46,7 @@ namespace UnityEngine
             Physics.contacts.Clear();
             GUI.Labels.Clear();
             Random.InitState(0);
+            lastError = null;
         }
 
         public static void Run(float seconds)
@@ -141,10 +142,13 @@ namespace UnityEngine
             return null;
         }
 
+        // Like the console's Collapse: an error that repeats the one before it is not printed again.
+        static string lastError;
         internal static void LogException(Exception e)
         {
-            string at = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
-            Log($"{e.GetType().Name}: {e.Message}\n  {at}");
+            string text = $"{e.GetType().Name}: {e.Message}\n  {e.StackTrace?.Split('\n').FirstOrDefault()?.Trim()}";
+            if (text != lastError) Log(text);
+            lastError = text;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -208,6 +212,7 @@ namespace UnityEngine
             pendingScene = -1;
             foreach (GameObject g in objects.Where(g => !g.transform.root.gameObject.keep).ToList())
                 if (!g.destroyed) DestroyNow(g);
+            GUI.Labels.Clear();
             loading = true;
             try { SceneManager.scenes[index](); }
             finally { loading = false; }
@@ -221,7 +226,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != typeof(Object) && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) yield return f;
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) yield return f;
         }
 
         // Arrays, lists and strings start empty, not null, as Unity's serializer leaves them.
