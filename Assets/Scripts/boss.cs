@@ -44,6 +44,7 @@ public class boss : Attributes
         cwp = Weapons[0].GetComponent<Weapon>();
         cwp.WeaponInit(gameObject.tag);
         canFire = true;
+        canReload = true;
     }
     // Update is called once per frame
     void Update()
