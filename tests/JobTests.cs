@@ -49,7 +49,7 @@ public class JobTests : IDisposable {
         Play(1, "hold Mouse0");
         Assert.True(Get<Light>("PistolLight").enabled);
         Do("wait 0.98", "release Mouse0"); Assert.Equal(("8/∞", 4), (Ammo, Live("FireSound")));
-        Assert.Equal(4, Actives("Bullet").Select(o => o.transform.eulerAngles.y).Distinct().Count()); // spread
+        Assert.Equal(4, Actives("Bullet").Select(o => o.transform.rotation.eulerAngles.y).Distinct().Count()); // spread
     }
 
     [Fact] public void Job03_BulletsHitAndExpire() {

@@ -316,7 +316,6 @@ namespace UnityEngine
     {
         public static float time => Engine.frameCount * Engine.Step;
         public static float deltaTime => Engine.Step;
-        public static float fixedDeltaTime => Engine.Step;
         public static int frameCount => Engine.frameCount;
     }
 
@@ -336,7 +335,7 @@ namespace UnityEngine
                 }
         }
         public static Object Load(string path) => assets.TryGetValue(path, out Object o) ? o : null;
-        public static Object Load(string path, Type type) => type.IsInstanceOfType(Load(path)) ? Load(path) : null;
+        public static Object Load(string path, Type type) => type.IsInstanceOfType(Load(path)) ? assets[path] : null;
         public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
             Engine.objects.Where(g => !g.destroyed).SelectMany(g => g.components.OfType<T>()).ToArray();
     }

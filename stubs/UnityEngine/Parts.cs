@@ -97,9 +97,7 @@ namespace UnityEngine
         // Host side: the controller's states: this trigger plays this clip.
         public void AddClip(string trigger, AnimationClip clip) => clips[trigger] = clip;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0;
         public void SetTrigger(string name) => triggers.Add(name);
         public void ResetTrigger(string name) => triggers.Remove(name);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
@@ -131,10 +129,7 @@ namespace UnityEngine
         public bool isPlaying => Time.time - playedAt < 1;
     }
 
-    public class Light : Behaviour
-    {
-        public float intensity = 1;
-    }
+    public class Light : Behaviour { }
 
     public class ParticleSystem : Component
     {

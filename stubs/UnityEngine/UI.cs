@@ -34,7 +34,6 @@ namespace UnityEngine.Events
         List<(Object target, string method, object[] args)> persistent = new List<(Object, string, object[])>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         // Host side: a listener set in the inspector, kept by Instantiate with its target remapped.
         public void AddPersistentListener(Object target, string methodName, params object[] args) =>
@@ -62,18 +61,12 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
-    {
-        public Color color = Color.white;
-    }
-
-    public class Text : Graphic
+    public class Text : Behaviour
     {
         public string text;
-        public int fontSize = 14;
     }
 
-    public class Image : Graphic
+    public class Image : Behaviour
     {
         public Sprite sprite;
         public float fillAmount = 1;
