@@ -125,6 +125,7 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
+            List<Collider> live = Colliders();
             foreach (Rigidbody rb in Engine.SceneObjects.Where(Engine.Live).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
             {
                 if (rb.isKinematic) { rb.force = Vector3.zero; continue; }
@@ -135,14 +136,13 @@ namespace UnityEngine
                 float bottom = own != null ? own.Min.y : 0;
                 rb.transform.position += rb.velocity * dt;
                 if (own == null || !rb.useGravity || rb.velocity.y > 0) continue;
-                foreach (Collider c in Colliders())
+                foreach (Collider c in live)
                     if (!c.isTrigger && c.gameObject != rb.gameObject && bottom >= c.Max.y - 1e-3f && own.Overlaps(c))
                     {
                         rb.transform.position += new Vector3(0, c.Max.y - own.Min.y, 0);
                         rb.velocity.y = 0;
                     }
             }
-            List<Collider> live = Colliders();
             foreach (var pair in contacts.ToList())
                 if (!pair.Item1.Live || !pair.Item2.Live) contacts.Remove(pair);
             for (int i = 0; i < live.Count; i++)
