@@ -57,8 +57,9 @@ public class JobTests : IDisposable {
         boss b = Boss(6);
         Do("hold Mouse0", "release Mouse0", "wait 0.3"); Assert.Equal(190, b.curHealth);
         Do("mouse 1800 540", "wait 0.3", "hold Mouse0", "release Mouse0", "wait 1.4");
-        Assert.Equal(1, Live("Bullet"));
-        Do("wait 0.2"); Assert.Equal(0, Live("Bullet"));
+        Func<int> mine = () => Actives("Bullet").Count(o => o.GetComponent<Bullet>().belongTo == "Player"); // the boss shoots too
+        Assert.Equal(1, mine());
+        Do("wait 0.2"); Assert.Equal(0, mine());
     }
 
     [Fact] public void Job04_Reload() {
@@ -132,6 +133,7 @@ public class JobTests : IDisposable {
         Play(4, "mouse 960 540");
         boss b = Boss(8);
         Do("press F", "wait 1"); Assert.Equal(1, Live("Artillery"));
+        Assert.True(Actives("Artillery")[0].GetComponent<Rigidbody>().isKinematic); // stands once at the player's height
         Assert.True(b.curHealth < 200);
     }
 
@@ -144,7 +146,7 @@ public class JobTests : IDisposable {
     }
 
     [Fact] public void Job14_Boss() {
-        Play(5);
+        Play(5, "wait 2.5"); // the boss wakes after the game's first 2 s
         At(3, 0); Do("press E"); At(0, 0); // with the rifle
         boss b = Boss(8);
         Do("wait 2.1");
@@ -160,7 +162,8 @@ public class JobTests : IDisposable {
         int left = P.cwp.curBullets;
         Do("release Mouse0"); Assert.True(Get<Room>("Room2").clean && On("Boom"));
         Assert.Equal((1, left + 1), (Get<Cinemachine.CinemachineImpulseSource>("Boom").impulseCount, P.cwp.curBullets));
-        Do("wait 1"); Assert.DoesNotContain(Engine.SceneObjects, o => o.name == "Boss");
+        Do("wait 1"); Assert.Equal(left + 1, P.cwp.curBullets); // one kill, counted once
+        Assert.DoesNotContain(Engine.SceneObjects, o => o.name == "Boss");
     }
 
     [Fact] public void Job15_RoomsDoorsAndF3() {
@@ -184,10 +187,11 @@ public class JobTests : IDisposable {
 
     [Fact] public void Job17_TalkToNpc() {
         Play(1);
+        Directory.Delete("Assets", true); // as in a built game, which has no project folder
         At(0, -3); Do("wait 0.02");
         Assert.Contains("按E对话 ", GUI.Labels);
         Do("press E"); Assert.True(On("SayDialog") && On("UnlockNotice") && !P.canFire);
-        Assert.EndsWith(",unlocked", File.ReadAllLines(Clues)[0]);
+        Assert.EndsWith(",unlocked", File.ReadAllLines("Plots.txt")[0]);
         Do("wait 2.1"); Assert.True(!On("SayDialog") && P.canFire);
         Do("wait 3"); Assert.False(On("UnlockNotice"));
     }
@@ -262,7 +266,7 @@ public class JobTests : IDisposable {
         Assert.Equal(0, pm.getNext());
         pm.WriteText(2); Assert.Equal(0, pm.getNext());
         pm.WriteText(1); Assert.Equal(2, pm.getNext());
-        Assert.Equal("11000", string.Concat(File.ReadAllLines(Clues).Select(l => l.EndsWith(",unlocked") ? 1 : 0)));
+        Assert.Equal("11000", string.Concat(File.ReadAllLines("Plots.txt").Select(l => l.EndsWith(",unlocked") ? 1 : 0)));
         Play(1); // read back from the saved file
         Assert.Equal(2, Get<PlotManager>("CluePanel").getNext());
     }

@@ -28,7 +28,7 @@ public class ArtilleryConroller : MonoBehaviour
         timer = Time.time - fireInterval;
         // The turret survives five hits from bullets not marked "Player".
         health = 5;
-        canFire = true;
+        canFire = false;
         StartCoroutine(SkillOver());
     }
 

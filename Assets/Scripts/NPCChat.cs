@@ -36,10 +36,10 @@ public class NPCChat : MonoBehaviour {
         if(talk && Input.GetKeyDown(KeyCode.E)) {
             Flowchart fc = GameObject.Find("Flowchart").GetComponent<Flowchart>();
             if(fc.HasBlock(NPC_name)) {
-                fc.ExecuteBlock(NPC_name);
+                bool started = fc.ExecuteBlock(NPC_name);
                 // The clue is only unlocked when the block actually began executing, not when it
                 // was refused.
-                if(fc.FindBlock(NPC_name).State == ExecutionState.Executing) {
+                if(started && fc.FindBlock(NPC_name).State == ExecutionState.Executing) {
                     // The flowchart's Sequence is advanced by one to get the clue id being
                     // unlocked; WriteText ignores ids already unlocked.
                     int sequence = fc.GetIntegerVariable("Sequence");

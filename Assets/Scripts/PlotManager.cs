@@ -15,10 +15,10 @@ public class PlotManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Saved unlocks go to this path relative to the working directory, which only holds inside the
-    /// editor project.
+    /// Saved unlocks go to the player's data folder, which is writable in the editor and in a built
+    /// game; ReadText reads them back from there.
     /// </summary>
-    readonly string path = "Assets/Scripts/Texts/Plots.txt";
+    string path => Path.Combine(Application.persistentDataPath, "Plots.txt");
 
     [Header("线索文件")]
     public TextAsset plotsText;                             
@@ -60,7 +60,7 @@ public class PlotManager : MonoBehaviour
         if(plotsDic.Count > 0) {            //防止重复读取
             return;
         }
-        string[] lines = plotsText.text.Split('\n');
+        string[] lines = (File.Exists(path) ? File.ReadAllText(path) : plotsText.text).Split('\n');
         // The last split element is dropped, assuming a trailing newline; rows is then the clue
         // count.
         rows = lines.Length - 1;

@@ -16,9 +16,12 @@ public class ReloadMgr : MonoBehaviour
         animationEvent.time = 2.3f;
         animationEvent.functionName = "ReloadEnd";
         print(clip.name);
-        // AddEvent runs on every Start, so each new instance adds one more event to the shared
-        // clip.
-        clip.AddEvent(animationEvent);
+        // The clip is shared and outlives the scene, so the event is added only while the clip has
+        // none for ReloadEnd.
+        if (!System.Array.Exists(clip.events, e => e.functionName == animationEvent.functionName))
+        {
+            clip.AddEvent(animationEvent);
+        }
     }
 
     public void ReloadEnd()

@@ -18,7 +18,7 @@ public class boss : Attributes
     private void OnEnable()
     {
         MonsterInit();
-        timer = 0;
+        timer = Time.time;
         Einterval = 2f;
     }
 
@@ -66,13 +66,17 @@ public class boss : Attributes
                 CharacterReload();
             }
         }
-        // This block runs every frame until the delayed Destroy removes the boss after 1 s.
+        // This block runs every frame until the delayed Destroy removes the boss after 1 s; the
+        // death is counted on the first pass only, while the model is still shown.
         if (curHealth <= 0)
         {
             canFire = false;
-            EnemyDeath();
+            if (anim.gameObject.activeSelf)
+            {
+                EnemyDeath();
+                room.destoryEnemy();
+            }
             anim.gameObject.SetActive(false);
-            room.destoryEnemy();
             Destroy(gameObject, 1);
             boom.SetActive(true);
             // The impulse source is removed after 0.3 s. Until then the check below keeps

@@ -75,8 +75,9 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1;
-        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
-        public void AddEvent(AnimationEvent evt) => events.Add(evt);
+        readonly List<AnimationEvent> added = new List<AnimationEvent>();
+        public AnimationEvent[] events => added.ToArray();
+        public void AddEvent(AnimationEvent evt) => added.Add(evt);
     }
 
     public struct AnimatorStateInfo
@@ -115,7 +116,7 @@ namespace UnityEngine
             if (playing == null) return;
             float from = clipTime;
             clipTime += dt * speed;
-            foreach (AnimationEvent e in playing.events.ToList())
+            foreach (AnimationEvent e in playing.events)
                 if (e.time > from && e.time <= clipTime) gameObject.SendMessage(e.functionName);
             if (clipTime >= playing.length) playing = null;
         }
@@ -186,6 +187,12 @@ namespace UnityEngine
         // Host side: the labels OnGUI drew in the last frame.
         public static readonly List<string> Labels = new List<string>();
         public static void Label(Rect position, string text, GUIStyle style = null) => Labels.Add(text);
+    }
+
+    public static class Application
+    {
+        // The player's data folder is the working directory, where PlayerPrefs.txt also lives.
+        public static string persistentDataPath => System.IO.Directory.GetCurrentDirectory();
     }
 
     public static class PlayerPrefs
