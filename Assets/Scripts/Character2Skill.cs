@@ -22,7 +22,7 @@ public class Character2Skill :UseSkills {
             attr.cwp.weaponBackup = attr.cwp.weapon.Clone();
         }
 
-        if(Input.GetKeyDown(KeyCode.F) && timer2 <= 0 && timer2 <= 0 && attr.canUseSkills == true) {
+        if(Input.GetKeyDown(KeyCode.F) && timer2 <= 0 && attr.canUseSkills == true) {
             Skill2();
         }
     }
