@@ -12,9 +12,9 @@ public class ClosestWeapon : MonoBehaviour
         {
             // Puts the label 4 units above and 2 units in front of the weapon.
             Vector3 point = closestWeapon.transform.position + new Vector3(0, 4.0f, 2.0f);
-            Vector3 vector3 = Camera.main.WorldToScreenPoint(point);
+            Vector3 screenPoint = Camera.main.WorldToScreenPoint(point);
             // GUI y runs down from the top while screen-point y runs up, so it is flipped.
-            Vector2 pos = new Vector2(vector3.x, Screen.height - vector3.y);
+            Vector2 pos = new Vector2(screenPoint.x, Screen.height - screenPoint.y);
             GUIStyle fontStyle = new GUIStyle()
             {
                 alignment = TextAnchor.MiddleCenter,
