@@ -137,7 +137,7 @@ public class PlayerController : Attributes
         RaycastHit hit;
         // Only the AimShootPlant layer is hit, so walls and enemies under the cursor don't move
         // the aim point.
-        LayerMask lyr = LayerMask.GetMask(new string[] { "AimShootPlant" });
+        LayerMask lyr = LayerMask.GetMask("AimShootPlant");
         // 若射线碰到的为地板，即为射击目标
         if (Physics.Raycast(camRay, out hit, Mathf.Infinity, lyr))
         {
