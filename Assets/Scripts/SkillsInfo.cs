@@ -105,11 +105,9 @@ public class SkillsInfo : MonoBehaviour {
     }
 
     public SkillInfo GetSkillInfo(int id) {
-        SkillInfo target = null;
         // A copy is returned so each character can change its own skill values without affecting
         // others.
-        target = SkillDic[id].Clone();
-        return target;
+        return SkillDic[id].Clone();
     }
 
 }
