@@ -108,14 +108,14 @@ public class boss : Attributes
     private void EnemyDeath() //判断能量条是否恢复；
     {
         // KillEnemy is only sent when the player has Character4Skill or Character5Skill.
-        GameObject plyer = GameObject.FindGameObjectWithTag("Player");
-        if (plyer.GetComponent<Character4Skill>() != null)
+        GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
+        if (playerObject.GetComponent<Character4Skill>() != null)
         {
-            plyer.SendMessage("KillEnemy");
+            playerObject.SendMessage("KillEnemy");
         }
-        else if (plyer.GetComponent<Character5Skill>() != null)
+        else if (playerObject.GetComponent<Character5Skill>() != null)
         {
-            plyer.SendMessage("KillEnemy");
+            playerObject.SendMessage("KillEnemy");
         }
     }
 }
