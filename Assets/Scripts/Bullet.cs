@@ -65,11 +65,11 @@ public class Bullet : MonoBehaviour
     {
         bool result = false;
         Random.InitState(Time.frameCount);
-        float its_penetrate = Random.Range(0f, 10f);
+        float roll = Random.Range(0f, 10f);
         // The chance rises with (penetration - obstacle level). A difference of 3 passes on a 0–10
         // roll of 6 or less, about 60%. A difference of 0 or less passes only on a roll of exactly
         // 0.
-        if (its_penetrate <= (penetration - penetration_other) * 2)
+        if (roll <= (penetration - penetration_other) * 2)
         {
             result = true;
         }
@@ -86,26 +86,26 @@ public class Bullet : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         bool hitWall = true;
-        int objectPercentage = 0;
+        int obstacleLevel = 0;
         // 触碰到遮挡物，判断子弹穿透力，不造成伤害
         switch (other.gameObject.tag)
         {
             // The tag number is the obstacle's hardness, which is compared against the bullet's
             // penetration. Untagged objects fall through to the hit check.
             case "Obstacle1":
-                objectPercentage = 1;
+                obstacleLevel = 1;
                 break;
             case "Obstacle2":
-                objectPercentage = 2;
+                obstacleLevel = 2;
                 break;
             case "Obstacle3":
-                objectPercentage = 3;
+                obstacleLevel = 3;
                 break;
             case "Obstacle4":
-                objectPercentage = 4;
+                obstacleLevel = 4;
                 break;
             case "Obstacle5":
-                objectPercentage = 5;
+                obstacleLevel = 5;
                 break;
             default:
                 hitWall = false;
@@ -113,9 +113,9 @@ public class Bullet : MonoBehaviour
         }
         if (hitWall)
         {
-            if (Penetrate(objectPercentage))
+            if (Penetrate(obstacleLevel))
             {
-                DamageReduce(objectPercentage);
+                DamageReduce(obstacleLevel);
             }
             else
             {
