@@ -18,17 +18,17 @@ public class ClickBuy : MonoBehaviour
     private void OnClick()
     {
         // A missing "money" key reads as 0.
-        int temp = PlayerPrefs.GetInt("money");
+        int money = PlayerPrefs.GetInt("money");
         // Buying never lets money go below zero; when funds are short nothing is deducted.
-        if (temp < wupingvalue)         //金钱不够
+        if (money < wupingvalue)         //金钱不够
         {
             notenough.SetActive(true);
         }
         else         //金钱够
         {
-            temp -= wupingvalue;
-            PlayerPrefs.SetInt("money", temp);
-            mymoney.text = temp.ToString(); //设置
+            money -= wupingvalue;
+            PlayerPrefs.SetInt("money", money);
+            mymoney.text = money.ToString(); //设置
             enough.SetActive(true);
         }
         
