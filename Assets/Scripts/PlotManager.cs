@@ -92,14 +92,14 @@ public class PlotManager : MonoBehaviour
 
         // Panel height = top + bottom padding + every button height + spacing between buttons;
         // e.g. 3 buttons of 30 with spacing 5 and padding 10 give 10 + 3·35 − 5 = 110.
-        float count = vlg.padding.top + vlg.padding.bottom;
+        float height = vlg.padding.top + vlg.padding.bottom;
         for (int i = 0; i < rows; i++){
             plotButtons[i] = Instantiate(Resources.Load("Prefabs/Button")) as GameObject;
             plotButtons[i].transform.SetParent(GameObject.Find("VerticalLayoutPanel").transform);
-            count += vlg.spacing + plotButtons[i].GetComponent<RectTransform>().sizeDelta.y;        //增加panel的height
+            height += vlg.spacing + plotButtons[i].GetComponent<RectTransform>().sizeDelta.y;        //增加panel的height
         }
-        count -= vlg.spacing;           //减去最后一行多量的height
-        vlg.GetComponent<RectTransform>().SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, 0, count);
+        height -= vlg.spacing;           //减去最后一行多量的height
+        vlg.GetComponent<RectTransform>().SetInsetAndSizeFromParentEdge(RectTransform.Edge.Bottom, 0, height);
 
         created = true;
 
