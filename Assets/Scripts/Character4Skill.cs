@@ -23,9 +23,9 @@ public class Character4Skill : UseSkills {
     }
 
     private void Skill2() {
-        GameObject adorn = ObjectPool.Instance.CreateObj(skill[1].obj, attr.weapon.position + attr.weapon.forward * 2, Quaternion.identity);
+        GameObject turret = ObjectPool.Instance.CreateObj(skill[1].obj, attr.weapon.position + attr.weapon.forward * 2, Quaternion.identity);
 
-        adorn.GetComponent<Rigidbody>().AddForce((attr.weapon.forward + Vector3.up) * 10);
+        turret.GetComponent<Rigidbody>().AddForce((attr.weapon.forward + Vector3.up) * 10);
         timer2 = skill[1].cd;
     }
 }
