@@ -34,7 +34,7 @@ public class DroneController : MonoBehaviour
     void Update()
     {
         // 保持在玩家身边漂浮
-        Fellow();
+        Follow();
         if (dis <= skill.actrange)
         {
             Heal();
@@ -57,7 +57,7 @@ public class DroneController : MonoBehaviour
             flag = true;
         }
     }
-    private void Fellow()
+    private void Follow()
     {
         Vector3 dTrans = transform.position;
         // Measures to a point 1 unit above the player.
