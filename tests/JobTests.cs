@@ -1,4 +1,4 @@
-// A test per job of PLAN §6, played through the example's scenes; then the rules they rest on.
+// A test per job, played through the example's scenes; then the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;
@@ -38,21 +38,21 @@ public class JobTests : IDisposable {
     static Room InRoom => Get<RoomMgr>("mgr").playerInRoom;
     static GameObject Pool(string n, Vector3 at) => ObjectPool.Instance.CreateObj(n, at, Quaternion.identity);
 
-    [Fact] public void Job01_MoveAndAim() {
+    [Fact] public void MoveAndAim() {
         Play(1, "axis Vertical 1", "wait 1", "axis Vertical 0", "mouse 1500 540", "wait 0.1");
         Assert.InRange(Pos("Player").z, 2.5f, 3.5f);
         Assert.True(O("Player").transform.forward.x > 0.5f);
         Assert.True(Vector3.Distance(P.cwp.muzzle.position, Pos("AimPlane")) < 0.01f);
     }
 
-    [Fact] public void Job02_Fire() {
+    [Fact] public void Fire() {
         Play(1, "hold Mouse0");
         Assert.True(Get<Light>("PistolLight").enabled);
         Do("wait 0.98", "release Mouse0"); Assert.Equal(("8/∞", 4), (Ammo, Live("FireSound")));
         Assert.Equal(4, Actives("Bullet").Select(o => o.transform.rotation.eulerAngles.y).Distinct().Count()); // spread
     }
 
-    [Fact] public void Job03_BulletsHitAndExpire() {
+    [Fact] public void BulletsHitAndExpire() {
         Play(1, "mouse 960 540");
         boss b = Boss(6);
         Do("hold Mouse0", "release Mouse0", "wait 0.3"); Assert.Equal(190, b.curHealth);
@@ -62,7 +62,7 @@ public class JobTests : IDisposable {
         Do("wait 0.2"); Assert.Equal(0, mine());
     }
 
-    [Fact] public void Job04_Reload() {
+    [Fact] public void Reload() {
         Play(1, "hold Mouse0", "release Mouse0", "press R", "wait 2.2");
         Assert.Equal("11/∞", Ammo);
         Do("wait 0.2"); Assert.Equal("12/∞", Ammo);
@@ -70,7 +70,7 @@ public class JobTests : IDisposable {
         Do("wait 2.3"); Assert.Equal("12/∞", Ammo);
     }
 
-    [Fact] public void Job05_SwitchWeapon() {
+    [Fact] public void SwitchWeapon() {
         Play(1);
         At(3, 0); Do("press E", "press Q");
         Assert.Equal(("手枪", false), (Txt("WeaponName"), Get<MeshRenderer>("Rifle").enabled));
@@ -78,7 +78,7 @@ public class JobTests : IDisposable {
         Assert.Equal(("突击步枪", false), (Txt("WeaponName"), Get<MeshRenderer>("Pistol").enabled));
     }
 
-    [Fact] public void Job06_PickUp() {
+    [Fact] public void PickUp() {
         Play(1);
         At(3, 0); Do("wait 0.02");
         Assert.Contains("按E拾取 突击步枪", GUI.Labels);
@@ -89,7 +89,7 @@ public class JobTests : IDisposable {
         Assert.Null(O("Sniper").transform.parent);
     }
 
-    [Fact] public void Job07_DamageAndDeath() {
+    [Fact] public void DamageAndDeath() {
         Play(1);
         Boss(6).moveSpeed = 0; Do("wait 3");
         float h = P.curHealth;
@@ -98,7 +98,7 @@ public class JobTests : IDisposable {
         Do("press F2", "wait 12"); Assert.False(On("Player"));
     }
 
-    [Fact] public void Job08_SkillCooldownOnHud() {
+    [Fact] public void SkillCooldownOnHud() {
         Play(1, "press F", "wait 1");
         Assert.Equal("14.00", Txt("Skill2CD"));
         Assert.InRange(Get<Image>("Skill2Mask").fillAmount, 0.93f, 0.94f);
@@ -106,14 +106,14 @@ public class JobTests : IDisposable {
         Do("wait 14"); Assert.Equal("", Txt("Skill2CD"));
     }
 
-    [Fact] public void Job09_Character1Skill() {
+    [Fact] public void Character1Skill() {
         Play(1, "press F");
         var w = P.cwp.weapon;
         Assert.Equal((45f, 3, 1.5f), (w.flySpeed, w.penetration, w.damageMagnification));
         Do("wait 5.1"); Assert.Equal((30f, 1), (P.cwp.weapon.flySpeed, P.cwp.weapon.penetration));
     }
 
-    [Fact] public void Job10_Character2Skill() {
+    [Fact] public void Character2Skill() {
         Play(2);
         Assert.Equal(150, P.maxHealth);
         Do("press F");
@@ -122,14 +122,14 @@ public class JobTests : IDisposable {
         Do("wait 1"); Assert.True(P.canMove);
     }
 
-    [Fact] public void Job11_Character3Drone() {
+    [Fact] public void Character3Drone() {
         Play(3);
         P.curHealth = 50; Do("press F", "wait 3");
         Assert.Equal(1, Live("Drone"));
         Assert.True(P.curHealth > 55);
     }
 
-    [Fact] public void Job12_Character4Turret() {
+    [Fact] public void Character4Turret() {
         Play(4, "mouse 960 540");
         boss b = Boss(8);
         Do("press F", "wait 1"); Assert.Equal(1, Live("Artillery"));
@@ -137,7 +137,7 @@ public class JobTests : IDisposable {
         Assert.True(b.curHealth < 200);
     }
 
-    [Fact] public void Job13_Character5Skill() {
+    [Fact] public void Character5Skill() {
         Play(5);
         boss b = Boss(6);
         Do("press F");
@@ -145,7 +145,7 @@ public class JobTests : IDisposable {
         Do("wait 5"); Assert.Equal((true, 1f), (b.canFire, b.injuredMagnification));
     }
 
-    [Fact] public void Job14_Boss() {
+    [Fact] public void BossFightsAndDies() {
         Play(5, "wait 2.5"); // the boss wakes after the game's first 2 s
         At(3, 0); Do("press E"); At(0, 0); // with the rifle
         boss b = Boss(8);
@@ -166,7 +166,7 @@ public class JobTests : IDisposable {
         Assert.DoesNotContain(Engine.SceneObjects, o => o.name == "Boss");
     }
 
-    [Fact] public void Job15_RoomsDoorsAndF3() {
+    [Fact] public void RoomsDoorsAndF3() {
         Play(1);
         At(0, 7); Do("axis Vertical 1", "wait 1", "axis Vertical 0");
         Assert.Equal((Get<Room>("Room1"), true), (InRoom, Pos("Player").z < 20));
@@ -175,7 +175,7 @@ public class JobTests : IDisposable {
         Assert.InRange(Pos("Player").z, 29, 33);
     }
 
-    [Fact] public void Job16_Hud() {
+    [Fact] public void Hud() {
         Play(1);
         P.curHealth = 40; Do("wait 0.02");
         Assert.Equal(80, Get<RectTransform>("PlayerHealthBar").sizeDelta.x, 2);
@@ -185,7 +185,7 @@ public class JobTests : IDisposable {
         Do("press Escape", "click MainMenuButton"); Assert.Equal("0", Txt("Money"));
     }
 
-    [Fact] public void Job17_TalkToNpc() {
+    [Fact] public void TalkToNpc() {
         Play(1);
         Directory.Delete("Assets", true); // as in a built game, which has no project folder
         At(0, -3); Do("wait 0.02");
@@ -196,7 +196,7 @@ public class JobTests : IDisposable {
         Do("wait 3"); Assert.False(On("UnlockNotice"));
     }
 
-    [Fact] public void Job18_CluePanel() {
+    [Fact] public void CluePanel() {
         File.WriteAllText(Clues, File.ReadAllText(Clues).Replace("人。,locked", "人。,unlocked"));
         Play(1, "click ClueButton");
         var labels = Actives("Button(Clone)").Select(o => o.GetComponentInChildren<Text>().text);
@@ -205,7 +205,7 @@ public class JobTests : IDisposable {
         Do("click Button(Clone) 1"); Assert.Equal("???", Txt("Content"));
     }
 
-    [Fact] public void Job19_Shop() {
+    [Fact] public void Shop() {
         Menu(100);
         Do("click ShopButton", "click BuyCheap"); Assert.True(On("EnoughDialog"));
         Assert.Equal("money=50", File.ReadAllText("PlayerPrefs.txt").Trim());
@@ -215,7 +215,7 @@ public class JobTests : IDisposable {
 
     static string Pages(string p, int n) => string.Concat(Enumerable.Range(1, n).Select(i => On(p + i) ? "1" : "0"));
 
-    [Fact] public void Job20_MenuPanels() {
+    [Fact] public void MenuPanels() {
         Menu(0);
         Do("click ZhuTab2", "click FuTab3", "click InfoButton");
         Assert.Equal(("010", "0010", true), (Pages("ZhuPage", 3), Pages("FuPage", 4), On("InfoDialog")));
@@ -223,7 +223,7 @@ public class JobTests : IDisposable {
         Assert.Equal((false, true, false), (On("InfoDialog"), On("ShopPanel"), On("MainPanel")));
     }
 
-    [Fact] public void Job21_FungusSpriteColour() {
+    [Fact] public void FungusSpriteColour() {
         Menu(0);
         var r = Get<SpriteRenderer>("FungusSprite");
         Color c = r.color;
